@@ -15,6 +15,8 @@ namespace Reports.Business.JALLATRAReport
             Tyre = 4,
             Mountings = 8,
             TPMS = 5,
+            BomTyre = -3,
+            BomWheel = -4,
         }
         public string ItemNo { get; set; }
         public decimal Qty { get; set; }
