@@ -63,7 +63,7 @@ namespace Reports.Business.StockValueReport
 			sheet.Column(5).Width = 10;
 			// _currRow is one past the last data row, so the table spans header, data and one
 			// empty row; with no data it covers rows 1 to 2.
-			sheet.Tables.Add(new ExcelAddress(1, 1, _currRow, 5), string.Empty).TableStyle = TableStyles.Medium2;
+			sheet.Tables.Add(sheet.Cells[1, 1, _currRow, 5], string.Empty).TableStyle = TableStyles.Medium2;
 
 		}
 
