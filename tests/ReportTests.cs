@@ -91,6 +91,22 @@ namespace Reports.Tests
         }
 
         [Fact]
+        public void DebtorPriceGroupReportPerStatGroup_KeepsCampaignLinesApartAndCountsTheWholeYear()
+        {
+            var builder = new Business.DebtorPriceGroupReportPerStatGroup.ReportBuilder("G1", new DateTime(2026, 1, 5), To);
+            var d1 = builder.Report.ReportRows.Single(p => p.DebtorNo == "D1");
+            Assert.Equal((300m, 150m, 25m, 4m, 2m, 1m), (d1.WelratixAmount, d1.OtherAmount, d1.CampaignAmount, d1.WelratixQtyTotal, d1.OtherQtyTotal, d1.CampaignQtyTotal));
+            Assert.Equal((1m, 100m), (d1.OtherQtyAlloyRim, d1.OtherAmountAlloyRim));
+            // Year to date takes in the invoice of 2 January, before From.
+            Assert.Equal((420m, 150m, 6m, 2m), (d1.YTDWelratixAmount, d1.YTDOtherAmount, d1.WelratixQtyYTD, d1.OtherQtyYTD));
+
+            var sheet = Generate(new Business.DebtorPriceGroupReportPerStatGroup.ExcelBuilder(new List<Business.DebtorPriceGroupReportPerStatGroup.ReportBuilder> { builder }).GenerateExcel).Worksheets["G1"];
+            var cells = Row(sheet, "D1");
+            Assert.Equal(new[] { 300m, 150m, 25m, 4m, 2m, 1m }, Enumerable.Range(4, 6).Select(cells));
+            Assert.Equal(new[] { 420m, 150m, 6m, 2m }, Enumerable.Range(22, 4).Select(cells));
+        }
+
+        [Fact]
         public void StockValueReport_ValuesStockByTheNewestPurchases()
         {
             var builder = new Business.StockValueReport.ReportBuilder(2025);
