@@ -29,26 +29,28 @@ namespace Lds.SmartFiltering.ToSQL
             return "(" + string.Join(" OR ", conditions) + ")";
         }
 
+        /// <summary>
+        /// A range's two bounds are ANDed; AND binds before OR, so they need no parentheses among
+        /// the alternatives. A single date is the range of that one day.
+        /// </summary>
         private static string convertValue(string value, string fieldName, bool isDate)
         {
             var range = value.IndexOf("..", StringComparison.Ordinal);
-            if (range < 0)
+            if (range < 0 && !isDate)
             {
-                if (isDate)
-                    return $"({fieldName} >= {literal(value, true, false)} AND {fieldName} < {literal(value, true, true)})";
                 if (value.Contains('*'))
                     return $"{fieldName} LIKE {literal(value.Replace('*', '%'), false, false)}";
                 return $"{fieldName} = {literal(value, false, false)}";
             }
 
-            var from = value.Substring(0, range).Trim();
-            var to = value.Substring(range + 2).Trim();
+            var from = range < 0 ? value : value.Substring(0, range).Trim();
+            var to = range < 0 ? value : value.Substring(range + 2).Trim();
             var bounds = new List<string>();
             if (from.Length > 0)
                 bounds.Add($"{fieldName} >= {literal(from, isDate, false)}");
             if (to.Length > 0)
                 bounds.Add(isDate ? $"{fieldName} < {literal(to, true, true)}" : $"{fieldName} <= {literal(to, false, false)}");
-            return "(" + string.Join(" AND ", bounds) + ")";
+            return string.Join(" AND ", bounds);
         }
 
         /// <summary>
