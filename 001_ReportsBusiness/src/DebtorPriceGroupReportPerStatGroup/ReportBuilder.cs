@@ -12,7 +12,6 @@ namespace Reports.Business.DebtorPriceGroupReportPerStatGroup
     public class ReportBuilder
     {
         private List<DocumentBase> _documents;
-        private List<DocumentBase> _documentsYtd;
         public string DebtorPriceGroup { get; }
         public DateTime From { get; }
         public DateTime To { get; }
@@ -37,9 +36,9 @@ namespace Reports.Business.DebtorPriceGroupReportPerStatGroup
 
             // Year to date is loaded on its own, from 1 January of To's year, so a From later in
             // the year does not cut it short.
-            _documentsYtd = Invoice.LoadListForDebtorPriceGroupYTD(DebtorPriceGroup, To)
+            var ytdDocuments = Invoice.LoadListForDebtorPriceGroupYTD(DebtorPriceGroup, To)
                         .Cast<DocumentBase>().ToList();
-            _documentsYtd.AddRange(Creditmemo.LoadListForDebtorPriceGroupYTD(DebtorPriceGroup, To));
+            ytdDocuments.AddRange(Creditmemo.LoadListForDebtorPriceGroupYTD(DebtorPriceGroup, To));
 
             var debtors = Debtor.GetRowsForPriceGroup(DebtorPriceGroup);
             foreach (var deb in debtors)
@@ -71,7 +70,7 @@ namespace Reports.Business.DebtorPriceGroupReportPerStatGroup
                 }
 
                 // BOM lines stay out of year to date, as they stay out of the quantities.
-                var ytdLines = _documentsYtd.Where(p => p.CustomerNo == t.Key).SelectMany(p => p.Lines)
+                var ytdLines = ytdDocuments.Where(p => p.CustomerNo == t.Key).SelectMany(p => p.Lines)
                         .Where(p => p.ReportItemType != DocumentLine.ReportItemTypes.Unknown && p.ReportItemType != DocumentLine.ReportItemTypes.BomItem)
                         .ToList();
                 row.YTDWelratixAmount = ytdLines.Where(q => q.TransactionType == "80").Sum(p => p.LineAmount);
