@@ -80,7 +80,7 @@ namespace Reports.Tests
         {
             var builder = new Business.WelratixPerStatGroup.ReportBuilder("G1", From, To);
             var d1 = builder.Report.ReportRows.Single(p => p.DebtorNo == "D1");
-            Assert.Equal((820m, 175m, 10m, 2m), (d1.WelratixAmount, d1.OtherAmount, d1.WelratixQtyTotal, d1.OtherQtyTotal));
+            Assert.Equal(("A-1", 820m, 175m, 10m, 2m), (d1.DebtorAccountNo, d1.WelratixAmount, d1.OtherAmount, d1.WelratixQtyTotal, d1.OtherQtyTotal));
             Assert.Equal((400m, 100m, 300m, 50m), (d1.WelratixAmountAlloyRim, d1.OtherAmountAlloyRim, d1.WelratixAmountTyre, d1.OtherAmountTPMS));
             Assert.Equal((420m, 150m, 6m, 2m), (d1.YTDWelratixAmount, d1.YTDOtherAmount, d1.WelratixQtyYTD, d1.OtherQtyYTD));
 
