@@ -67,6 +67,9 @@ namespace Reports.Tests
             // Year to date leaves out the invoice of December 2025 and the BOM line.
             Assert.Equal((420m, 150m, 6m, 2m), (d1.YTDWelratixAmount, d1.YTDOtherAmount, d1.WelratixQtyYTD, d1.OtherQtyYTD));
             Assert.Equal("B-2", builder.Report.ReportRows.Single(p => p.DebtorNo == "D2").DebtorAccountNo);
+            // From after 2 January: the Cobra invoice of that day leaves the period, not the year.
+            var late = new Business.JALLATRAReport.ReportBuilder("G1", new DateTime(2026, 1, 5), To).Report.ReportRows.Single(p => p.DebtorNo == "D1");
+            Assert.Equal((300m, 0m, 4m, 420m, 150m, 6m, 2m), (late.WelratixAmount, late.WelratixQtyCobra, late.WelratixQtyTotal, late.YTDWelratixAmount, late.YTDOtherAmount, late.WelratixQtyYTD, late.OtherQtyYTD));
 
             var sheet = Generate(new Business.JALLATRAReport.ExcelBuilder(new List<Business.JALLATRAReport.ReportBuilder> { builder }).GenerateExcel).Worksheets["G1"];
             var cells = Row(sheet, "D1");
@@ -83,6 +86,9 @@ namespace Reports.Tests
             Assert.Equal(("A-1", 820m, 175m, 10m, 2m), (d1.DebtorAccountNo, d1.WelratixAmount, d1.OtherAmount, d1.WelratixQtyTotal, d1.OtherQtyTotal));
             Assert.Equal((400m, 100m, 300m, 50m), (d1.WelratixAmountAlloyRim, d1.OtherAmountAlloyRim, d1.WelratixAmountTyre, d1.OtherAmountTPMS));
             Assert.Equal((420m, 150m, 6m, 2m), (d1.YTDWelratixAmount, d1.YTDOtherAmount, d1.WelratixQtyYTD, d1.OtherQtyYTD));
+            // From after 2 January: the Cobra invoice of that day leaves the period, not the year.
+            var late = new Business.WelratixPerStatGroup.ReportBuilder("G1", new DateTime(2026, 1, 5), To).Report.ReportRows.Single(p => p.DebtorNo == "D1");
+            Assert.Equal((300m, 0m, 4m, 420m, 150m, 6m, 2m), (late.WelratixAmount, late.WelratixAmountCobra, late.WelratixQtyTotal, late.YTDWelratixAmount, late.YTDOtherAmount, late.WelratixQtyYTD, late.OtherQtyYTD));
 
             var sheet = Generate(new Business.WelratixPerStatGroup.ExcelBuilder(new List<Business.WelratixPerStatGroup.ReportBuilder> { builder }).GenerateExcel).Worksheets["G1"];
             var cells = Row(sheet, "D1");

@@ -34,12 +34,14 @@ namespace Reports.Business.JALLATRAReport
             Report = new Report();
 
             // Credit notes are appended after the invoices, so grouping by customer keeps each
-            // customer's invoices ahead of their credits.
+            // customer's invoices ahead of their credits. Loading starts at 1 January of To's year
+            // (or From, if earlier) for the year-to-date figures; the period figures keep to From..To.
+            var loadFrom = From < new DateTime(To.Year, 1, 1) ? From : new DateTime(To.Year, 1, 1);
             _documents =
-                Invoice.LoadListForDebtorPriceGroupInDaterange(DebtorPriceGroup, From, To)
+                Invoice.LoadListForDebtorPriceGroupInDaterange(DebtorPriceGroup, loadFrom, To)
                     .Cast<DocumentBase>()
                     .ToList();
-            _documents.AddRange(Creditmemo.LoadListForDebtorPriceGroupInDaterange(DebtorPriceGroup, From, To));
+            _documents.AddRange(Creditmemo.LoadListForDebtorPriceGroupInDaterange(DebtorPriceGroup, loadFrom, To));
 
             //Find acconut numbers (since some documents are missing these)
             var debtors = Debtor.GetRowsForPriceGroup(DebtorPriceGroup);
@@ -58,7 +60,7 @@ namespace Reports.Business.JALLATRAReport
                 var singleDebtor in debtors.Where(deb => _documents.All(p => p.CustomerNo != deb.DebtorNo))
                 )
             {
-                // A debtor with no documents in the period still gets a row, with every quantity
+                // A debtor with no documents since loadFrom still gets a row, with every quantity
                 // and amount zero.
                 _documents.Add(new Invoice
                 {
@@ -122,8 +124,8 @@ namespace Reports.Business.JALLATRAReport
         /// </summary>
         private void buildReportRow(KeyValuePair<DocumentLine.ReportItemTypes, IEnumerable<DocumentLine>> itemType, ReportRow row)
         {
-            var credits = itemType.Value.Where(q => q.TransactionType == "80").ToList();
-            var invoices = itemType.Value.Where(q => q.TransactionType != "80").ToList();
+            var credits = itemType.Value.Where(q => q.TransactionType == "80" && q.TransactionDate >= From).ToList();
+            var invoices = itemType.Value.Where(q => q.TransactionType != "80" && q.TransactionDate >= From).ToList();
 
             var welratixQty = credits.Sum(p => p.Qty);
             var otherQty = invoices.Sum(p => p.Qty);

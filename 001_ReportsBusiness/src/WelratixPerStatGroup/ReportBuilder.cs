@@ -35,12 +35,14 @@ namespace Reports.Business.WelratixPerStatGroup
         {
             Report = new Report();
 
-            // transactions (invoices and creditmemos)
-            _documents = Invoice.LoadListForDebtorPriceGroupInDaterange(DebtorPriceGroup, From, To)
+            // transactions (invoices and creditmemos), from 1 January of To's year (or From, if
+            // earlier) for the year-to-date figures; the period figures keep to From..To.
+            var loadFrom = From < new DateTime(To.Year, 1, 1) ? From : new DateTime(To.Year, 1, 1);
+            _documents = Invoice.LoadListForDebtorPriceGroupInDaterange(DebtorPriceGroup, loadFrom, To)
                         .Cast<DocumentBase>().ToList();
             // Credit memo lines arrive already negated, so plain sums below net them against
             // invoice lines.
-            _documents.AddRange(Creditmemo.LoadListForDebtorPriceGroupInDaterange(DebtorPriceGroup, From, To));
+            _documents.AddRange(Creditmemo.LoadListForDebtorPriceGroupInDaterange(DebtorPriceGroup, loadFrom, To));
 
             var debtors = Debtor.GetRowsForPriceGroup(DebtorPriceGroup);
             foreach (var deb in debtors)
@@ -99,8 +101,8 @@ namespace Reports.Business.WelratixPerStatGroup
         /// </summary>
         private void buildReportRow(KeyValuePair<DocumentLine.ReportItemTypes, IEnumerable<DocumentLine>> itemType, ReportRow row)
         {
-            var welratixLines = itemType.Value.Where(q => q.TransactionType == "80").ToList();
-            var otherLines = itemType.Value.Where(q => q.TransactionType != "80").ToList();
+            var welratixLines = itemType.Value.Where(q => q.TransactionType == "80" && q.TransactionDate >= From).ToList();
+            var otherLines = itemType.Value.Where(q => q.TransactionType != "80" && q.TransactionDate >= From).ToList();
             var welratixQty = welratixLines.Sum(p => p.Qty);
             var otherQty = otherLines.Sum(p => p.Qty);
             var welratixAmount = welratixLines.Sum(p => p.LineAmount);
@@ -174,9 +176,7 @@ namespace Reports.Business.WelratixPerStatGroup
             row.WelratixQtyTotal += welratixQty;
             row.OtherQtyTotal += otherQty;
 
-            // Year to date runs from 1 January of To's year to To. Only lines already loaded for
-            // From..To are seen, so when From is after 1 January, earlier lines of the year are
-            // left out.
+            // Year to date runs from 1 January of To's year to To.
             var ytdStart =new DateTime(To.Year, 1,1);
             var welratixLinesYtd = itemType.Value.Where(q => q.TransactionType == "80" && q.TransactionDate>=ytdStart && q.TransactionDate <=To).ToList();
             var otherLinesYtd = itemType.Value.Where(q => q.TransactionType != "80" && q.TransactionDate >= ytdStart && q.TransactionDate <= To).ToList();
