@@ -116,9 +116,10 @@ namespace Reports.Tests
         public void StockValueReport_ValuesStockByTheNewestPurchases()
         {
             var builder = new Business.StockValueReport.ReportBuilder(2025);
-            // SV1: 6 at 10.00 and 4 of 8 at 15.00; SV2: a 2026 purchase explains 3 of its 5;
-            // SV3 is covered by a 2026 purchase and left out.
-            Assert.Equal(new[] { ("SV1", 10m, 120m, 12m, new DateTime(2025, 11, 1)), ("SV2", 2m, 20m, 10m, new DateTime(2025, 3, 1)) },
+            // SV1: 6 at 10.00 and 4 of 8 at 15.00; SV2: a 2026 purchase explains 3 of its 5, and
+            // its purchase of 1 January 2025 stays off the older sheet; SV3 is covered by a 2026
+            // purchase and left out.
+            Assert.Equal(new[] { ("SV1", 10m, 120m, 12m, new DateTime(2025, 11, 1)), ("SV2", 2m, 20m, 10m, new DateTime(2025, 1, 1)) },
                 builder.ReportOneToTwoYears.ReportRows.OrderBy(p => p.ItemNo).Select(p => (p.ItemNo, p.Stock, p.StockValue, p.PricePerQty, p.PurchaseDate)));
             var older = Assert.Single(builder.ReportTwoYearsOrMore.ReportRows);
             Assert.Equal(("SV4", 3m, 24m), (older.ItemNo, older.Stock, older.StockValue));

@@ -84,11 +84,11 @@ namespace Reports.Tests
                 R(3, "OLD1", 0, 1, "V1", D(2026, 2, 1), 4), R(4, "NEW1", 0, 1, "V1", D(2026, 2, 1), 5),
                 // Stock value purchases, with their value entries below.
                 R(11, "SV1", 0, 1, "V2", D(2025, 11, 1), 6), R(12, "SV1", 0, 1, "V2", D(2025, 5, 1), 8),
-                R(13, "SV2", 0, 1, "V2", D(2026, 2, 1), 3), R(14, "SV2", 0, 1, "V2", D(2025, 3, 1), 4),
+                R(13, "SV2", 0, 1, "V2", D(2026, 2, 1), 3), R(14, "SV2", 0, 1, "V2", D(2025, 1, 1), 4),
                 R(15, "SV3", 0, 1, "V2", D(2026, 1, 10), 5), R(16, "SV4", 0, 1, "V2", D(2023, 6, 1), 5));
             insert("EW$Værdipost", "Varepostnr,Bogføringsdato,Forventet kostpris,Kostværdiprenhed",
                 R(11, D(2025, 11, 1), 0, 10), R(12, D(2025, 5, 1), 0, 15), R(13, D(2026, 2, 1), 0, 20),
-                R(14, D(2025, 3, 1), 0, 10), R(15, D(2026, 1, 10), 0, 10), R(16, D(2023, 6, 1), 0, 8));
+                R(14, D(2025, 1, 1), 0, 10), R(15, D(2026, 1, 10), 0, 10), R(16, D(2023, 6, 1), 0, 8));
         }
 
         static object[] R(params object[] values) => values;

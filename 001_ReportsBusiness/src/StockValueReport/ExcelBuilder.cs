@@ -100,7 +100,7 @@ namespace Reports.Business.StockValueReport
 			CreateHeaderCell(_currRow, 4, "StkPris", ref sheet, 0, ExcelHorizontalAlignment.Left);
 			CreateHeaderCell(_currRow, 5, "Værdi", ref sheet, 0, ExcelHorizontalAlignment.Left);
 			// Keeps the header row and the first four columns in view while scrolling.
-			sheet.View.FreezePanes(1, 5);
+			sheet.View.FreezePanes(2, 5);
 			// Data rows start on row 2.
 			_currRow++;
 		}

@@ -24,7 +24,7 @@ namespace Reports.Business.StockValueReport
 			var lastTwoYearsData = StockValueDataRow.Load(lastTwoYearsDate);
 
 			ReportOneToTwoYears.ReportRows = buildReportData(oneToTwoYearsData, fromDate, inDate);
-			ReportTwoYearsOrMore.ReportRows = buildReportData(lastTwoYearsData, lastTwoYearsDate, fromDate);
+			ReportTwoYearsOrMore.ReportRows = buildReportData(lastTwoYearsData, lastTwoYearsDate, fromDate.AddSeconds(-1));
 		}
 
 		private List<ReportRow> buildReportData(Dictionary<string, List<StockValueDataRow>> data, DateTime periodStart, DateTime periodEnd)
