@@ -50,7 +50,7 @@ namespace Reports.Business.DebtorPriceGroupReportPerStatGroup
                     sheet.View.PageLayoutView = false;
                     // Freezes the rows above row 3, so the two title rows stay visible while
                     // scrolling.
-                    sheet.View.FreezePanes(3, 40);
+                    sheet.View.FreezePanes(3, 1);
                     // The filter sits on row 2, the column-caption row. Row 1 holds the merged
                     // group titles.
                     sheet.Cells[2, 1, 2, 40].AutoFilter = true;

@@ -64,8 +64,8 @@ namespace Reports.Business.JALLATRAReport
                     sheet.HeaderFooter.EvenHeader.RightAlignedText = sheet.HeaderFooter.OddHeader.RightAlignedText = string.Format("{0:dd. MMM yyyy}\r\nPage: {1} / {2}", DateTime.Now, "&P", "&N");
 
                     //set decimal only for certains columns
-                    SetColumnStyleDecimal(3, ref sheet);
                     SetColumnStyleDecimal(4, ref sheet);
+                    SetColumnStyleDecimal(5, ref sheet);
                     for (var i = 6; i <= 19; i++)
                         SetColumnStyleInteger(i, ref sheet);
 

@@ -56,10 +56,9 @@ namespace Reports.Business.WelratixPerStatGroup
                     sheet.HeaderFooter.EvenHeader.RightAlignedText =
                     sheet.HeaderFooter.OddHeader.RightAlignedText = String.Format("{0:dd. MMM yyyy}\r\nPage: {1} / {2}", DateTime.Now, "&P", "&N");
 
-                    // Columns 4 and 5 are also decimal amounts, but column 5 is not given a
-                    // decimal style here.
-                    SetColumnStyleDecimal(3, ref sheet);
+                    // Columns 4 and 5 are decimal amounts.
                     SetColumnStyleDecimal(4, ref sheet);
+                    SetColumnStyleDecimal(5, ref sheet);
 
                     // Columns 6 to 19 hold unit counts: the totals plus the shop and other
                     // breakdowns.
