@@ -1,5 +1,5 @@
 -- Stand-in for the ERP database on SQL Server: its tables in SQLite, with only the columns that
--- the queries of 002_ReportsData name. Quantities, amounts and prices are REAL; dates are text as
+-- the queries of Reports.Data name. Quantities, amounts and prices are REAL; dates are text as
 -- Microsoft.Data.Sqlite writes a DateTime parameter (yyyy-MM-dd HH:mm:ss).
 CREATE TABLE [EW$Debitor] (Nummer TEXT, Navn TEXT, DebitorPrisGruppe TEXT, VoresKontonr TEXT);
 CREATE TABLE [EW$Vare] (Nummer TEXT, Beskrivelse TEXT, Statistikgruppe INTEGER, Varetype TEXT, AlternativtVarenr TEXT,
