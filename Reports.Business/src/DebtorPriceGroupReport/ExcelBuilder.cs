@@ -54,7 +54,7 @@ namespace Reports.Business.DebtorPriceGroupReport
                     // &P and &N are Excel header codes for the current page number and the page
                     // count.
                     sheet.HeaderFooter.EvenHeader.RightAlignedText = sheet.HeaderFooter.OddHeader.RightAlignedText =
-                        $"{DateTime.Now:dd. MMM yyyy}\r\nPage: {"&P"} / {"&N"}"; //Even/Odd. because 2 pages are printed. (The first page is ignored)
+                        $"{DateTime.Now:dd. MMM yyyy}\r\nPage: {ExcelHeaderFooter.PageNumber} / {ExcelHeaderFooter.NumberOfPages}"; //Even/Odd. because 2 pages are printed. (The first page is ignored)
 
                     // Columns 3 and 4 hold the quantity total and the amount. Columns 5 to 10 hold
                     // the per-type quantities.

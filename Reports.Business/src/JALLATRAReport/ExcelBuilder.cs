@@ -61,7 +61,7 @@ namespace Reports.Business.JALLATRAReport
                     sheet.HeaderFooter.FirstHeader.CenteredText = string.Format("Debitorgruppe {0}. Fra {1:yyyy-MM-dd} til {2:yyyy-MM-dd}", report.DebtorPriceGroup, report.From, report.To);
                     // "&P" and "&N" are header codes that the spreadsheet replaces with the
                     // current page and the total page count.
-                    sheet.HeaderFooter.EvenHeader.RightAlignedText = sheet.HeaderFooter.OddHeader.RightAlignedText = string.Format("{0:dd. MMM yyyy}\r\nPage: {1} / {2}", DateTime.Now, "&P", "&N");
+                    sheet.HeaderFooter.EvenHeader.RightAlignedText = sheet.HeaderFooter.OddHeader.RightAlignedText = string.Format("{0:dd. MMM yyyy}\r\nPage: {1} / {2}", DateTime.Now, ExcelHeaderFooter.PageNumber, ExcelHeaderFooter.NumberOfPages);
 
                     //set decimal only for certains columns
                     SetColumnStyleDecimal(4, ref sheet);

@@ -24,21 +24,19 @@ namespace Reports.Business.NotMountingReport
 		{
 			using (var p = _book = new ExcelPackage())
 			{
-                var data = _reportData;
-
 				// init worksheet
                 _book.Workbook.Worksheets.Add("Data");
                 var sheet = _book.Workbook.Worksheets["Data"];
                 sheet.PrinterSettings.Orientation = eOrientation.Landscape;
 				sheet.PrinterSettings.PaperSize = ePaperSize.A4;
-				sheet.PrinterSettings.LeftMargin = new decimal(new int[] { 14, 0, 0, 131072 });
-				sheet.PrinterSettings.RightMargin = new decimal(new int[] { 5, 0, 0, 131072 });
+				sheet.PrinterSettings.LeftMargin = 0.14M;
+				sheet.PrinterSettings.RightMargin = 0.05M;
 				sheet.View.PageLayoutView = true;
 				sheet.Cells.Style.Font.Size = 7;
 				sheet.Cells.Style.Font.Name = "Helvetica";
                 sheet.HeaderFooter.FirstHeader.LeftAlignedText = "Lanmenex";
-                sheet.HeaderFooter.FirstHeader.CenteredText = "Løssalg. Datointerval: " + data.FilterDate;
-                sheet.HeaderFooter.EvenHeader.RightAlignedText = sheet.HeaderFooter.OddHeader.RightAlignedText = string.Format("{0:dd. MMM yyyy}\r\nSide: {1} / {2}", DateTime.Now, "&P", "&N");
+                sheet.HeaderFooter.FirstHeader.CenteredText = "Løssalg. Datointerval: " + _reportData.FilterDate;
+                sheet.HeaderFooter.EvenHeader.RightAlignedText = sheet.HeaderFooter.OddHeader.RightAlignedText = string.Format("{0:dd. MMM yyyy}\r\nSide: {1} / {2}", DateTime.Now, ExcelHeaderFooter.PageNumber, ExcelHeaderFooter.NumberOfPages);
 				// setup column styles
                 SetColumnStyleDateTime(2, ref sheet);
                 SetColumnStyleDecimal(6, ref sheet);
@@ -53,7 +51,7 @@ namespace Reports.Business.NotMountingReport
                 CreateHeaderCell(_currRow, 6, "Antal", ref sheet, 11, ExcelHorizontalAlignment.Center);
 				_currRow++;
 
-                foreach (var row in data.Report.ReportRows)
+                foreach (var row in _reportData.Report.ReportRows)
                 {
 					addValueRow(row, ref sheet);
                 }

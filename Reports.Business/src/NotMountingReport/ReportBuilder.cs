@@ -53,25 +53,7 @@ namespace Reports.Business.NotMountingReport {
             if (String.IsNullOrWhiteSpace(filter))
                 filter = "1=1";
 
-            var sql = @"
-;with cteMountInvoices as (
-	select distinct bilagsnr nummer
-	from EW$Salgsfakturalinie l
-	inner join ew$vare v on v.nummer = l.nummer
-	where v.Statistikgruppe = 8
-)
-select l.Bilagsnr DocumentNo, l.Afsendelsesdato ShipmentDate
-, l.Kundenr CustomerNo, l.Nummer ItemNo
-, l.Beskrivelse Description, cast(l.Antal as money) Quantity
-from EW$Salgsfakturalinie l
-inner join EW$Vare v
-	on v.nummer = l.Nummer
-inner join EW$Debitor d
-	on d.Nummer = l.Kundenr
-where not exists(select null from cteMountInvoices m where m.nummer = l.bilagsnr)
-AND ([[WHERE]])
-order by l.Bilagsnr
-".Replace("[[WHERE]]", filter);
+            var sql = NotMountingReportLine.SqlTemplate.Replace("[[WHERE]]", filter);
 
             _rows = NotMountingReportLine.Query(sql);
 

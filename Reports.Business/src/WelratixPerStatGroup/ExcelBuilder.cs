@@ -44,8 +44,8 @@ namespace Reports.Business.WelratixPerStatGroup
                     ExcelWorksheet sheet = _book.Workbook.Worksheets[b.DebtorPriceGroup];
                     sheet.PrinterSettings.Orientation = eOrientation.Landscape;
                     sheet.PrinterSettings.PaperSize = ePaperSize.A4;
-                    sheet.PrinterSettings.LeftMargin = new decimal(0.14);
-                    sheet.PrinterSettings.RightMargin = new decimal(0.05);
+                    sheet.PrinterSettings.LeftMargin = 0.14M;
+                    sheet.PrinterSettings.RightMargin = 0.05M;
                     sheet.View.PageLayoutView = true;
                     sheet.Cells.Style.Font.Size = 7;
                     sheet.Cells.Style.Font.Name = "Helvetica";
@@ -54,7 +54,7 @@ namespace Reports.Business.WelratixPerStatGroup
                     // the even and odd headers, which carry only the date and page number.
                     sheet.HeaderFooter.FirstHeader.CenteredText = String.Format("Debitorgruppe {0}. Fra {1:yyyy-MM-dd} til {2:yyyy-MM-dd}", b.DebtorPriceGroup, b.From, b.To);
                     sheet.HeaderFooter.EvenHeader.RightAlignedText =
-                    sheet.HeaderFooter.OddHeader.RightAlignedText = String.Format("{0:dd. MMM yyyy}\r\nPage: {1} / {2}", DateTime.Now, "&P", "&N");
+                    sheet.HeaderFooter.OddHeader.RightAlignedText = String.Format("{0:dd. MMM yyyy}\r\nPage: {1} / {2}", DateTime.Now, ExcelHeaderFooter.PageNumber, ExcelHeaderFooter.NumberOfPages);
 
                     // Columns 4 and 5 are decimal amounts.
                     SetColumnStyleDecimal(4, ref sheet);

@@ -16,10 +16,10 @@ namespace Reports.Business.WelratixPerStatGroup
         /// </summary>
         public static List<Invoice> LoadListForDebtorPriceGroupInDaterange(string debtorPriceGroup, DateTime from, DateTime to)
         {
-            List<global::Reports.Data.InvoiceHead> rows = global::Reports.Data.InvoiceHead.GetRowsWithForGroupInDaterange(debtorPriceGroup, from, to);
+            List<InvoiceHead> rows = InvoiceHead.GetRowsWithForGroupInDaterange(debtorPriceGroup, from, to);
 
             List<Invoice> invoices = new List<Invoice>();
-            foreach (global::Reports.Data.InvoiceHead item in rows)
+            foreach (InvoiceHead item in rows)
             {
                 Invoice inv = new Invoice();
                 // The invoice number is stored in CreditmemoNo, a field inherited from
@@ -34,7 +34,7 @@ namespace Reports.Business.WelratixPerStatGroup
                 {
                     // Item type and statistics group come from the item master rather than from
                     // the line itself. If the lookup returns null, the reads below fail.
-                    global::Reports.Data.Item itm = global::Reports.Data.Item.GetSingle(line.ItemNo);
+                    Item itm = Item.GetSingle(line.ItemNo);
 
                     var doc = new DocumentLine();
                     doc.ItemNo = line.ItemNo;
