@@ -16,7 +16,7 @@ namespace Reports.Data
             var stockData = OldStockReportItemLedger.QueryOldStock(sourceNo, maxPostingDate);
             var purchDateData = OldStockReportItemLedger.QueryPurchDate(sourceNo, maxPostingDate);
 
-            var data1 = new List<OldStockReportLine>();
+            var lines = new List<OldStockReportLine>();
             foreach (var item in items)
             {
                 var row = new OldStockReportLine
@@ -38,12 +38,12 @@ namespace Reports.Data
                         {
                             row.OldStock = oldStockCount;
                             row.PostingDate = postingDate.Value;
-                            data1.Add(row);
+                            lines.Add(row);
                         }
                     }
                 }
             }
-            return data1;
+            return lines;
         }
 
         /// <summary>

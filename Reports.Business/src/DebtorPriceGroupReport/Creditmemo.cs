@@ -15,39 +15,39 @@ namespace Reports.Business.DebtorPriceGroupReport
         public static List<Creditmemo> LoadListForDebtorPriceGroupInDaterange(string debtorPriceGroup, DateTime from,
             DateTime to)
         {
-            var invoices = CreditmemoHead.GetRowsWithForGroupInDaterange(debtorPriceGroup, from, to);
+            var creditmemoHeads = CreditmemoHead.GetRowsWithForGroupInDaterange(debtorPriceGroup, from, to);
 
             // Looks each line's item up on its own, so this makes one item query per line.
-            var test = new List<Creditmemo>();
-            foreach (var invoice in invoices)
+            var creditmemos = new List<Creditmemo>();
+            foreach (var creditmemoHead in creditmemoHeads)
             {
-                var invoiceTemp = new Creditmemo
+                var creditmemo = new Creditmemo
                 {
-                    CreditmemoNo = invoice.CreditmemoNo,
-                    CustomerNo = invoice.CustomerNo,
-                    CustomerName = invoice.CustomerName,
+                    CreditmemoNo = creditmemoHead.CreditmemoNo,
+                    CustomerNo = creditmemoHead.CustomerNo,
+                    CustomerName = creditmemoHead.CustomerName,
                     Lines = new List<DocumentLine>()
                 };
 
-                foreach (var invoiceLine in CreditmemoLine.GetItemRowsForInvoice(invoice.CreditmemoNo))
+                foreach (var creditmemoLine in CreditmemoLine.GetItemRowsForInvoice(creditmemoHead.CreditmemoNo))
                 {
-                    var item = Item.GetSingle(invoiceLine.ItemNo);
+                    var item = Item.GetSingle(creditmemoLine.ItemNo);
                     // The negated sign means credit notes reduce sums when they are added together
                     // with invoices. For example, a credit line of qty 4 and amount 1000 becomes
                     // -4 and -1000.
                     var docLine = new DocumentLine
                     {
-                        ItemNo = invoiceLine.ItemNo,
+                        ItemNo = creditmemoLine.ItemNo,
                         ItemType = item.ItemType,
-                        LineAmount = invoiceLine.LineAmount*-1, //Reverse value on purpose
-                        Qty = invoiceLine.Qty*-1, //Reverse value on purpose
+                        LineAmount = creditmemoLine.LineAmount*-1, //Reverse value on purpose
+                        Qty = creditmemoLine.Qty*-1, //Reverse value on purpose
                         StatisticsGroup = item.StatisticsGroup
                     };
-                    invoiceTemp.Lines.Add(docLine);
+                    creditmemo.Lines.Add(docLine);
                 }
-                test.Add(invoiceTemp);
+                creditmemos.Add(creditmemo);
             }
-            return test;
+            return creditmemos;
         }
     }
 }

@@ -14,22 +14,22 @@ namespace Reports.Business.DebtorPriceGroupReport
         public static List<Invoice> LoadListForDebtorPriceGroupInDaterange(string debtorPriceGroup, DateTime from,
             DateTime to)
         {
-            var invoices = InvoiceHead.GetRowsWithForGroupInDaterange(debtorPriceGroup, from, to);
+            var invoiceHeads = InvoiceHead.GetRowsWithForGroupInDaterange(debtorPriceGroup, from, to);
 
-            var test = new List<Invoice>();
-            foreach (var invoice in invoices)
+            var invoices = new List<Invoice>();
+            foreach (var invoiceHead in invoiceHeads)
             {
-                var invoiceTemp = new Invoice
+                var invoice = new Invoice
                 {
-                    CreditmemoNo = invoice.InvoiceNo,
-                    CustomerNo = invoice.CustomerNo,
-                    CustomerName = invoice.CustomerName,
+                    CreditmemoNo = invoiceHead.InvoiceNo,
+                    CustomerNo = invoiceHead.CustomerNo,
+                    CustomerName = invoiceHead.CustomerName,
                     Lines = new List<DocumentLine>()
                 };
 
                 // Each line fetches its item on its own. Item.GetSingle must return an item,
                 // because its fields are read without a null check.
-                foreach (var invoiceLine in InvoiceLine.GetItemRowsForInvoice(invoice.InvoiceNo))
+                foreach (var invoiceLine in InvoiceLine.GetItemRowsForInvoice(invoiceHead.InvoiceNo))
                 {
                     var item = Item.GetSingle(invoiceLine.ItemNo);
                     var docLine = new DocumentLine
@@ -40,11 +40,11 @@ namespace Reports.Business.DebtorPriceGroupReport
                         Qty = invoiceLine.Qty,
                         StatisticsGroup = item.StatisticsGroup
                     };
-                    invoiceTemp.Lines.Add(docLine);
+                    invoice.Lines.Add(docLine);
                 }
-                test.Add(invoiceTemp);
+                invoices.Add(invoice);
             }
-            return test;
+            return invoices;
         }
     }
 }

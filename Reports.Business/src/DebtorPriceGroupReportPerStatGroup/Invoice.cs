@@ -24,7 +24,7 @@ namespace Reports.Business.DebtorPriceGroupReportPerStatGroup
 
             foreach (InvoiceHead row in invoiceHeads)
             {
-                Invoice obj = new Invoice
+                Invoice invoice = new Invoice
                 {
                     CreditmemoNo = row.InvoiceNo,
                     CustomerNo = row.CustomerNo,
@@ -38,7 +38,7 @@ namespace Reports.Business.DebtorPriceGroupReportPerStatGroup
                     // Looks up the item once per line, so an invoice with many lines means many
                     // lookups. The item's fields are read with no null check.
                     Item item = Item.GetSingle(line.ItemNo);
-                    DocumentLine item2 = new DocumentLine
+                    DocumentLine docLine = new DocumentLine
                     {
                         ItemNo = line.ItemNo,
                         ItemType = item.ItemType,
@@ -48,10 +48,10 @@ namespace Reports.Business.DebtorPriceGroupReportPerStatGroup
                         TransactionType = line.TransactionType,
                         TransactionDate = row.TransactionDate
                     };
-                    obj.Lines.Add(item2);
+                    invoice.Lines.Add(docLine);
                 }
 
-                list.Add(obj);
+                list.Add(invoice);
             }
 
             return list;
@@ -68,7 +68,7 @@ namespace Reports.Business.DebtorPriceGroupReportPerStatGroup
 
             foreach (InvoiceHead row in invoiceHeads)
             {
-                Invoice obj = new Invoice
+                Invoice invoice = new Invoice
                 {
                     CreditmemoNo = row.InvoiceNo,
                     CustomerNo = row.CustomerNo,
@@ -80,7 +80,7 @@ namespace Reports.Business.DebtorPriceGroupReportPerStatGroup
                 foreach (InvoiceLine line in InvoiceLine.GetItemRowsForInvoice(row.InvoiceNo))
                 {
                     Item item = Item.GetSingle(line.ItemNo);
-                    DocumentLine item2 = new DocumentLine
+                    DocumentLine docLine = new DocumentLine
                     {
                         ItemNo = line.ItemNo,
                         ItemType = item.ItemType,
@@ -90,10 +90,10 @@ namespace Reports.Business.DebtorPriceGroupReportPerStatGroup
                         TransactionType = line.TransactionType,
                         TransactionDate = row.TransactionDate
                     };
-                    obj.Lines.Add(item2);
+                    invoice.Lines.Add(docLine);
                 }
 
-                list.Add(obj);
+                list.Add(invoice);
             }
 
             return list;

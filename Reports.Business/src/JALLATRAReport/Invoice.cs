@@ -30,17 +30,17 @@ namespace Reports.Business.JALLATRAReport
                     Lines = new List<DocumentLine>(),
                 };
                 var invoicelines = InvoiceLine.GetItemRowsForInvoice(invoiceHead.InvoiceNo);
-                foreach (var creditmemoline in invoicelines)
+                foreach (var invoiceline in invoicelines)
                 {
-                    var item = Item.GetSingle(creditmemoline.ItemNo);
+                    var item = Item.GetSingle(invoiceline.ItemNo);
                     var docLine = new DocumentLine
                     {
-                        ItemNo = creditmemoline.ItemNo,
+                        ItemNo = invoiceline.ItemNo,
                         ItemType = item.ItemType,
-                        LineAmount = creditmemoline.LineAmount,
-                        Qty = creditmemoline.Qty,
+                        LineAmount = invoiceline.LineAmount,
+                        Qty = invoiceline.Qty,
                         StatisticsGroup = item.StatisticsGroup,
-                        TransactionType = creditmemoline.TransactionType,
+                        TransactionType = invoiceline.TransactionType,
                         TransactionDate = invoiceHead.TransactionDate
                     };
                     invoice.Lines.Add(docLine);

@@ -88,7 +88,7 @@ namespace Reports.Business.JALLATRAReport
                     continue;
                 }
 
-                var debnNo = documentsForDebtorNo.Key;
+                var debNo = documentsForDebtorNo.Key;
                 var debName = firstDocument.CustomerName;
                 // Takes the first non-empty account number across the customer's documents, or
                 // null if none has one.
@@ -106,7 +106,7 @@ namespace Reports.Business.JALLATRAReport
 
                 var row = new ReportRow
                 {
-                    DebtorNo = debnNo,
+                    DebtorNo = debNo,
                     DebtorName = debName,
                     DebtorAccountNo = debAccountNo
                 };
@@ -124,11 +124,11 @@ namespace Reports.Business.JALLATRAReport
         /// </summary>
         private void buildReportRow(KeyValuePair<DocumentLine.ReportItemTypes, IEnumerable<DocumentLine>> itemType, ReportRow row)
         {
-            var credits = itemType.Value.Where(q => q.TransactionType == "80" && q.TransactionDate >= From).ToList();
-            var invoices = itemType.Value.Where(q => q.TransactionType != "80" && q.TransactionDate >= From).ToList();
+            var welratixLines = itemType.Value.Where(q => q.TransactionType == "80" && q.TransactionDate >= From).ToList();
+            var otherLines = itemType.Value.Where(q => q.TransactionType != "80" && q.TransactionDate >= From).ToList();
 
-            var welratixQty = credits.Sum(p => p.Qty);
-            var otherQty = invoices.Sum(p => p.Qty);
+            var welratixQty = welratixLines.Sum(p => p.Qty);
+            var otherQty = otherLines.Sum(p => p.Qty);
 
             // Each item type sets its own pair of quantity fields, since the dictionary gives
             // every type only once per customer.
@@ -161,14 +161,14 @@ namespace Reports.Business.JALLATRAReport
                 // BOM lines add to the amounts only, and they stay out of the quantity totals and
                 // the year-to-date figures.
                 case DocumentLine.ReportItemTypes.BomItem:
-                    row.WelratixAmount += credits.Sum(p => p.LineAmount);
-                    row.OtherAmount += invoices.Sum(p => p.LineAmount);
+                    row.WelratixAmount += welratixLines.Sum(p => p.LineAmount);
+                    row.OtherAmount += otherLines.Sum(p => p.LineAmount);
                     return;
                 default:
                     return;
             }
-            row.WelratixAmount += credits.Sum(p => p.LineAmount);
-            row.OtherAmount += invoices.Sum(p => p.LineAmount);
+            row.WelratixAmount += welratixLines.Sum(p => p.LineAmount);
+            row.OtherAmount += otherLines.Sum(p => p.LineAmount);
 
             // Totals add up across item types, so they must use += where the per-type fields use
             // plain assignment.
@@ -178,14 +178,14 @@ namespace Reports.Business.JALLATRAReport
             // Year to date runs from 1 January of To's year through To. For example, To =
             // 2019-03-31 counts lines dated from 2019-01-01 to 2019-03-31.
             var yearStart = new DateTime(To.Year, 1, 1);
-            var welratixQtyYtd = itemType.Value.Where(q => q.TransactionType == "80" && q.TransactionDate >= yearStart && q.TransactionDate <= To).ToList();
-            var otherQtyYtd = itemType.Value.Where(q => q.TransactionType != "80" && q.TransactionDate >= yearStart && q.TransactionDate <= To).ToList();
+            var welratixLinesYtd = itemType.Value.Where(q => q.TransactionType == "80" && q.TransactionDate >= yearStart && q.TransactionDate <= To).ToList();
+            var otherLinesYtd = itemType.Value.Where(q => q.TransactionType != "80" && q.TransactionDate >= yearStart && q.TransactionDate <= To).ToList();
 
-            var welratixTotalQtyYtd = welratixQtyYtd.Sum(p => p.Qty);
-            var otherTotalQtyYtd = otherQtyYtd.Sum(p => p.Qty);
+            var welratixTotalQtyYtd = welratixLinesYtd.Sum(p => p.Qty);
+            var otherTotalQtyYtd = otherLinesYtd.Sum(p => p.Qty);
 
-            var ytdWelratixAmount = welratixQtyYtd.Sum(p => p.LineAmount);
-            var ytdOtherAmount = otherQtyYtd.Sum(p => p.LineAmount);
+            var ytdWelratixAmount = welratixLinesYtd.Sum(p => p.LineAmount);
+            var ytdOtherAmount = otherLinesYtd.Sum(p => p.LineAmount);
 
             row.YTDWelratixAmount += ytdWelratixAmount;
             row.YTDOtherAmount += ytdOtherAmount;

@@ -26,19 +26,19 @@ namespace Reports.Business.StockValueReport
 			using (_book = new ExcelPackage())
 			{
 				_book.Workbook.Worksheets.Add("Lager ml. 1 og 2 år");
-				var timeSheet = _book.Workbook.Worksheets["Lager ml. 1 og 2 år"];
+				var oneToTwoYearsSheet = _book.Workbook.Worksheets["Lager ml. 1 og 2 år"];
 				// _currRow is shared by every sheet, so it is reset before each one.
 				_currRow = 0;
-				setupSheet(timeSheet);
-				addData(timeSheet, _reportData.ReportOneToTwoYears);
-				setupSheetPost(timeSheet);
+				setupSheet(oneToTwoYearsSheet);
+				addData(oneToTwoYearsSheet, _reportData.ReportOneToTwoYears);
+				setupSheetPost(oneToTwoYearsSheet);
 
 				_book.Workbook.Worksheets.Add("Lager > 2 år");
-				var transferSheet = _book.Workbook.Worksheets["Lager > 2 år"];
+				var twoYearsOrMoreSheet = _book.Workbook.Worksheets["Lager > 2 år"];
 				_currRow = 0;
-				setupSheet(transferSheet);
-				addData(transferSheet, _reportData.ReportTwoYearsOrMore);
-				setupSheetPost(transferSheet);
+				setupSheet(twoYearsOrMoreSheet);
+				addData(twoYearsOrMoreSheet, _reportData.ReportTwoYearsOrMore);
+				setupSheetPost(twoYearsOrMoreSheet);
 
 				File.WriteAllBytes(filename, _book.GetAsByteArray());
 			}

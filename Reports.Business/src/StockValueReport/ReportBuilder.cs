@@ -18,18 +18,18 @@ namespace Reports.Business.StockValueReport
 		{
 			var fromDate = new DateTime(lastYear, 1, 1);
 			var inDate = new DateTime(lastYear, 12, 31, 23, 59, 59);
-			var lastTwoYearsDate = new DateTime(2000, 1, 1);
+			var twoYearsOrMoreFromDate = new DateTime(2000, 1, 1);
 
 			var oneToTwoYearsData = StockValueDataRow.Load(fromDate);
-			var lastTwoYearsData = StockValueDataRow.Load(lastTwoYearsDate);
+			var twoYearsOrMoreData = StockValueDataRow.Load(twoYearsOrMoreFromDate);
 
 			ReportOneToTwoYears.ReportRows = buildReportData(oneToTwoYearsData, fromDate, inDate);
-			ReportTwoYearsOrMore.ReportRows = buildReportData(lastTwoYearsData, lastTwoYearsDate, fromDate.AddSeconds(-1));
+			ReportTwoYearsOrMore.ReportRows = buildReportData(twoYearsOrMoreData, twoYearsOrMoreFromDate, fromDate.AddSeconds(-1));
 		}
 
 		private List<ReportRow> buildReportData(Dictionary<string, List<StockValueDataRow>> data, DateTime periodStart, DateTime periodEnd)
 		{
-			var kunder = new Dictionary<string, List<StockValueDataRow>>();
+			var varer = new Dictionary<string, List<StockValueDataRow>>();
 			foreach (var itemGroup in data)
 			{
 				var itemNo = itemGroup.Key;
@@ -71,10 +71,10 @@ namespace Reports.Business.StockValueReport
 				}
 				if (showLines.Count > 0)
 				{
-					kunder.Add(itemNo, showLines);
+					varer.Add(itemNo, showLines);
 				}
 			}
-			return kunder.Select(p => buildReportRow(p.Key, p.Value)).ToList();
+			return varer.Select(p => buildReportRow(p.Key, p.Value)).ToList();
 		}
 
 		private ReportRow buildReportRow(string itemNo, List<StockValueDataRow> posts)

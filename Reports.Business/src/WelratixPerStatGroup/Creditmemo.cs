@@ -9,12 +9,12 @@ namespace Reports.Business.WelratixPerStatGroup
 		public static List<Creditmemo> LoadListForDebtorPriceGroupInDaterange(string debtorPriceGroup, DateTime from, DateTime to)
 		{
 			// Each head's lines are loaded with separate item lookups per line.
-			var invoices = CreditmemoHead.GetRowsWithForGroupInDaterange(debtorPriceGroup, from, to);
+			var creditmemoHeads = CreditmemoHead.GetRowsWithForGroupInDaterange(debtorPriceGroup, from, to);
 			var result = new List<Creditmemo>();
-			foreach (var inv in invoices)
+			foreach (var creditmemoHead in creditmemoHeads)
 			{
-				var invoice = new Creditmemo { CreditmemoNo = inv.CreditmemoNo, CustomerNo = inv.CustomerNo, CustomerName = inv.CustomerName, TransactionDate = inv.TransactionDate, Lines = new List<DocumentLine>() };
-				var lines = CreditmemoLine.GetItemRowsForInvoice(inv.CreditmemoNo);
+				var creditmemo = new Creditmemo { CreditmemoNo = creditmemoHead.CreditmemoNo, CustomerNo = creditmemoHead.CustomerNo, CustomerName = creditmemoHead.CustomerName, TransactionDate = creditmemoHead.TransactionDate, Lines = new List<DocumentLine>() };
+				var lines = CreditmemoLine.GetItemRowsForInvoice(creditmemoHead.CreditmemoNo);
 				foreach (var line in lines)
 				{
 					var item = Item.GetSingle(line.ItemNo);
@@ -26,11 +26,11 @@ namespace Reports.Business.WelratixPerStatGroup
 						Qty = line.Qty * -1.0M,
 						StatisticsGroup = item.StatisticsGroup,
 						TransactionType = line.TransactionType,
-						TransactionDate = inv.TransactionDate
+						TransactionDate = creditmemoHead.TransactionDate
 					};
-					invoice.Lines.Add(docLine);
+					creditmemo.Lines.Add(docLine);
 				}
-				result.Add(invoice);
+				result.Add(creditmemo);
 			}
 			return result;
 		}

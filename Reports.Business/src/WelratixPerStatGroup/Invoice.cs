@@ -19,33 +19,33 @@ namespace Reports.Business.WelratixPerStatGroup
             List<InvoiceHead> rows = InvoiceHead.GetRowsWithForGroupInDaterange(debtorPriceGroup, from, to);
 
             List<Invoice> invoices = new List<Invoice>();
-            foreach (InvoiceHead item in rows)
+            foreach (InvoiceHead invoiceHead in rows)
             {
                 Invoice inv = new Invoice();
                 // The invoice number is stored in CreditmemoNo, a field inherited from
                 // DocumentBase.
-                inv.CreditmemoNo = item.InvoiceNo;
-                inv.CustomerNo = item.CustomerNo;
-                inv.CustomerName = item.CustomerName;
-                inv.TransactionDate = item.TransactionDate;
+                inv.CreditmemoNo = invoiceHead.InvoiceNo;
+                inv.CustomerNo = invoiceHead.CustomerNo;
+                inv.CustomerName = invoiceHead.CustomerName;
+                inv.TransactionDate = invoiceHead.TransactionDate;
                 inv.Lines = new List<DocumentLine>();
 
-                foreach (InvoiceLine line in InvoiceLine.GetItemRowsForInvoice(item.InvoiceNo))
+                foreach (InvoiceLine line in InvoiceLine.GetItemRowsForInvoice(invoiceHead.InvoiceNo))
                 {
                     // Item type and statistics group come from the item master rather than from
                     // the line itself. If the lookup returns null, the reads below fail.
-                    Item itm = Item.GetSingle(line.ItemNo);
+                    Item item = Item.GetSingle(line.ItemNo);
 
                     var doc = new DocumentLine();
                     doc.ItemNo = line.ItemNo;
-                    doc.ItemType = itm.ItemType;
+                    doc.ItemType = item.ItemType;
                     doc.LineAmount = line.LineAmount;
                     doc.Qty = line.Qty;
-                    doc.StatisticsGroup = itm.StatisticsGroup;
+                    doc.StatisticsGroup = item.StatisticsGroup;
                     doc.TransactionType = line.TransactionType;
                     // Each line takes the header's transaction date, so every line on an invoice
                     // shares one date.
-                    doc.TransactionDate = item.TransactionDate;
+                    doc.TransactionDate = invoiceHead.TransactionDate;
 
                     inv.Lines.Add(doc);
                 }

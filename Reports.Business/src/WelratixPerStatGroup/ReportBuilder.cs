@@ -183,10 +183,10 @@ namespace Reports.Business.WelratixPerStatGroup
             var welratixQtyYTD = welratixLinesYtd.Sum(p => p.Qty);
             var otherQtyYTD = otherLinesYtd.Sum(p => p.Qty);
             var welratixAmountYTD = welratixLinesYtd.Sum(p => p.LineAmount);
-            var otherAmountTD = otherLinesYtd.Sum(p => p.LineAmount);
+            var otherAmountYTD = otherLinesYtd.Sum(p => p.LineAmount);
 
             row.YTDWelratixAmount += welratixAmountYTD;
-            row.YTDOtherAmount += otherAmountTD;
+            row.YTDOtherAmount += otherAmountYTD;
 
             row.WelratixQtyYTD += welratixQtyYTD;
             row.OtherQtyYTD += otherQtyYTD;
