@@ -17,10 +17,10 @@ namespace Reports.Business.WelratixPerStatGroup
         public DateTime From { get; }
         public DateTime To { get; }
 
-        public ReportBuilder(string debtorPriceGroup, DateTime @from, DateTime to)
+        public ReportBuilder(string debtorPriceGroup, DateTime from, DateTime to)
         {
             DebtorPriceGroup = debtorPriceGroup;
-            From = @from;
+            From = from;
             To = to;
             buildReportData();
         }
